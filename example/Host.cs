@@ -85,23 +85,25 @@ public static class Host
         Input.leftButtonDown = command == "click";
         if (Input.leftButtonDown) Input.mousePosition = new Vector3(n[0], n[1], 0);
         var black = new Color(0, 0, 0);
+        var result = Script<Result>();
+        var draw = Script<TxDraw>();
         switch (command)
         {
             case "refine":
-                Script<Result>().tglRefine.isOn = !Script<Result>().tglRefine.isOn;
-                Script<Result>().OnTglRefine();
+                result.tglRefine.isOn = !result.tglRefine.isOn;
+                result.OnTglRefine();
                 break;
             case "return":
-                Script<Result>().OnBtnReturn();
+                result.OnBtnReturn();
                 break;
             case "point":
-                Script<TxDraw>().SetPoint(n[0], n[1], black);
+                draw.SetPoint(n[0], n[1], black);
                 break;
             case "line":
-                Script<TxDraw>().Line(n[0], n[1], n[2], n[3], black);
+                draw.Line(n[0], n[1], n[2], n[3], black);
                 break;
             case "redraw":
-                Script<TxDraw>().Redraw();
+                draw.Redraw();
                 break;
         }
         Run("Update");
@@ -121,7 +123,10 @@ public static class Host
                 var result = Script<Result>();
                 foreach (Transform row in Content())
                     foreach (Transform label in row)
-                        text.AppendLine(label.GetComponent<TextMeshProUGUI>().text + "  " + label.GetComponent<TextMeshProUGUI>().color);
+                    {
+                        var row_text = label.GetComponent<TextMeshProUGUI>();
+                        text.AppendLine(row_text.text + "  " + row_text.color);
+                    }
                 text.AppendLine(result.txtMessage.text);
                 text.AppendLine($"[{(result.tglRefine.isOn ? "x" : " ")}] {result.txt_tgl_refine.text}  <{result.txt_btn_return.text}>");
                 text.AppendLine("content at " + Content().localPosition);
