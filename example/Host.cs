@@ -39,6 +39,9 @@ public static class Host
 
     public static Transform Content() => GameObject.Find("Scroll View").transform.Find("Viewport").Find("Content");
 
+    // The text object of each row of the scroll view's list.
+    public static IEnumerable<Transform> Labels() => from Transform row in Content() from Transform label in row select label;
+
     public static void Load(string name)
     {
         GameObject.live.Clear();
@@ -121,26 +124,21 @@ public static class Host
                 break;
             case "Result":
                 var result = Script<Result>();
-                foreach (Transform row in Content())
-                    foreach (Transform label in row)
-                    {
-                        var row_text = label.GetComponent<TextMeshProUGUI>();
-                        text.AppendLine(row_text.text + "  " + row_text.color);
-                    }
+                foreach (var label in Labels().Select(label => label.GetComponent<TextMeshProUGUI>()))
+                    text.AppendLine(label.text + "  " + label.color);
                 text.AppendLine(result.txtMessage.text);
                 text.AppendLine($"[{(result.tglRefine.isOn ? "x" : " ")}] {result.txt_tgl_refine.text}  <{result.txt_btn_return.text}>");
                 text.AppendLine("content at " + Content().localPosition);
                 break;
             case "TestScript":
-                foreach (Transform row in Content())
-                    foreach (Transform label in row)
-                        text.AppendLine(label.GetComponent<Text>().text + "  " + row.GetComponent<Button>().colors.normalColor);
+                foreach (var label in Labels())
+                    text.AppendLine(label.GetComponent<Text>().text + "  " + label.parent.GetComponent<Button>().colors.normalColor);
                 break;
             case "TxDraw":
-                var shown = (Texture2D)Script<TxDraw>().GetComponent<RawImage>().texture;
-                for (int y = shown.height - 1; y >= 0; y--)
+                var picture = (Texture2D)Script<TxDraw>().GetComponent<RawImage>().texture;
+                for (int y = picture.height - 1; y >= 0; y--)
                 {
-                    for (int x = 0; x < shown.width; x++) text.Append(shown.shown[x + shown.width * y].r < 0.5f ? '#' : '.');
+                    for (int x = 0; x < picture.width; x++) text.Append(picture.shown[x + picture.width * y].r < 0.5f ? '#' : '.');
                     text.AppendLine();
                 }
                 break;

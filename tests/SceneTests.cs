@@ -41,7 +41,7 @@ public class SceneTests
         File.WriteAllLines("data/_TMT02.csv", rows.Prepend("Participant,Date,Time,Part,NItems,TotalRT"));
 
     private static List<TextMeshProUGUI> Rows() =>
-        (from Transform row in Host.Content() from Transform label in row select label.GetComponent<TextMeshProUGUI>()).ToList();
+        Host.Labels().Select(label => label.GetComponent<TextMeshProUGUI>()).ToList();
 
     private static IEnumerable<string> Names() => Rows().Select(row => row.text.Split("|  ").Last());
 
