@@ -91,11 +91,11 @@ public class Result : MonoBehaviour
         string fname = "data/_TMT02.csv";
         data.Clear();
 
-        StreamReader sr = new StreamReader(fname);
+        using StreamReader sr = new StreamReader(fname);
 
         string line = sr.ReadLine();
         // Because EndOfStream is checked before each read, an empty or header-only file leaves
-        // data empty, and the flag_last line below would index -1 and throw.
+        // data empty, and then no run is marked as the latest.
         while (sr.EndOfStream == false)
         {
             line = sr.ReadLine();
@@ -120,7 +120,7 @@ public class Result : MonoBehaviour
             data.Add(data_tmp);
         }
         // The last row of the file is treated as the latest run.
-        data[data.Count - 1].flag_last = true;
+        if (data.Count > 0) data[data.Count - 1].flag_last = true;
 
         sr.Close();
 

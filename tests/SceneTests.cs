@@ -110,12 +110,16 @@ public class SceneTests
     }
 
     [Fact]
-    public void ShortRowsKeepTheDefaultsAndNonNumericFieldsThrow()
+    public void ShortRowsKeepTheDefaultsAHeaderOnlyFileListsNothingAndNonNumericFieldsThrow()
     {
         Data("Ann,2026/12/01,10:00,A,25,30000", "Ivy,2026/12/05", "Joe,2026/12/06,14:00,B");
         Host.Load("Result");
         Assert.Equal("   1  |   0  |  2026/12/05 ()  |  0.00  |  Ivy", Rows()[0].text);
         Assert.Equal("   2  |  B 0  |  2026/12/06 (14:00)  |  0.00  |  Joe", Rows()[1].text);
+
+        Data();
+        Host.Load("Result");
+        Assert.Empty(Rows());
 
         Data("Ann,2026/12/01,10:00,A,x,30000");
         Assert.Throws<FormatException>(() => Host.Load("Result"));
