@@ -64,13 +64,12 @@ public class TxDraw : MonoBehaviour
         int x, y;
         int r = 1;
         // Spans count pixels, not distances: from x 2 to 5 gives 4.
-        int j = (x1 > x2 ? x1 - x2 : x2 - x1) + 1;
-        int dx = j;
+        int dx = (x1 > x2 ? x1 - x2 : x2 - x1) + 1;
         int dy = (y1 > y2 ? y1 - y2 : y2 - y1) + 1;
         
         int a;
         // Equal spans take the y-major branch.
-        if (j > dy)
+        if (dx > dy)
         {
             if (x1 > x2)
             {
