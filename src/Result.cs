@@ -203,13 +203,8 @@ public class Result : MonoBehaviour
                     img.color = new Color(0.25f, 0.25f, 0.25f);
                 }
 
-                GameObject text = new GameObject("Text" + (ncount + 1).ToString())
-                {
-                    transform =
-                    {
-                        parent = go.transform
-                    }
-                };
+                GameObject text = new GameObject("Text" + (ncount + 1).ToString());
+                text.transform.parent = go.transform;
 
                 RectTransform rec_text = text.AddComponent<RectTransform>();
 

@@ -48,13 +48,8 @@ public class TestScript : MonoBehaviour
             }
             btn.colors = block;
 
-            GameObject text = new GameObject("Text" + (n + 1).ToString())
-            {
-                transform =
-                {
-                    parent = go.transform
-                }
-            };
+            GameObject text = new GameObject("Text" + (n + 1).ToString());
+            text.transform.parent = go.transform;
 
             RectTransform rec_text = text.AddComponent<RectTransform>();
 
