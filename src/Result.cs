@@ -253,11 +253,11 @@ public class Result : MonoBehaviour
         if (!Condition.flag_english)
         {
             // Top percentage is rank/count, e.g. rank 3 of 40 gives 7.50 %.
-            txtMessage.text = "【結果】" + name + " さん ／ 記録：" + time.ToString("0.00") + " 秒 （順位：" + ncount.ToString() + " 人中 " + order.ToString() + " 位 ／ 上から " + ((float)order / (float)ncount * 100.0f).ToString("0.00") + " ％）";
+            txtMessage.text = "【結果】" + name + " さん ／ 記録：" + time.ToString("0.00") + " 秒 （順位：" + ncount.ToString() + " 人中 " + order.ToString() + " 位 ／ 上から " + ((float)order / ncount * 100.0f).ToString("0.00") + " ％）";
         }
         else
         {
-            txtMessage.text = "[RESULT] " + name + " / " + time.ToString("0.00") + " sec (ranking: " + order.ToString() + " out of " + ncount.ToString() + " / " + ((float)order / (float)ncount * 100.0f).ToString("0.00") + " % from the top)";
+            txtMessage.text = "[RESULT] " + name + " / " + time.ToString("0.00") + " sec (ranking: " + order.ToString() + " out of " + ncount.ToString() + " / " + ((float)order / ncount * 100.0f).ToString("0.00") + " % from the top)";
 
         }
         //scroll view の黄色ボックスが真ん中に来るようにスクロールバーの位置を調整する
